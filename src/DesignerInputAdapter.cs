@@ -2178,11 +2178,11 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 				DesignBoundaryFcvStatus designBoundaryFcvStatus = (DesignBoundaryFcvStatus)GetValueFromCollection(observedBoundariesCollection,
 					"DesignBoundaryFcvStatus", collectionIndex);
 
-				// For flow and throttle valves, an open valve maps to 0 and an inactive one to 1.
-				// This is the reverse of the pipe and pump mapping.
+				// For flow and throttle valves, a closed valve maps to 0 and an inactive one to 1,
+				// as closed maps to 0 for every other link.
 				switch (designBoundaryFcvStatus)
 				{
-					case DesignBoundaryFcvStatus.Open:
+					case DesignBoundaryFcvStatus.Closed:
 						flowValveStatus = 0;
 						break;
 
@@ -2232,7 +2232,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 
 				switch (designBoundaryTcvStatus)
 				{
-					case DesignBoundaryTcvStatus.Open:
+					case DesignBoundaryTcvStatus.Closed:
 						throttleValveStatus = 0;
 						break;
 
