@@ -1123,7 +1123,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 					if (rehabPipeGroupId > 0 && optionGroupId > 0)
 					{
 						// load individual rehab pipe group
-						LoadDesignPipeGroup(rehabPipeGroupId, optionGroupId);
+						LoadRehabPipeGroup(rehabPipeGroupId, optionGroupId);
 					}
 				}
 			}
@@ -1413,6 +1413,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 						maximumPressure = maximumPressureDefault;
 					}
 
+					ValidatePressureConstraints(nodeId, minimumPressure, maximumPressure);
+
 					// send output to the engine
 					DesignerInputFile.PressureConstraintSection.AddInputFileItem(new PressureConstraintItem(designEventId, nodeId,
 						minimumPressure, maximumPressure));
@@ -1481,6 +1483,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 						minimumVelocity = minimumVelocityDefault;
 						maximumVelocity = maximumVelocityDefault;
 					}
+
+					ValidateVelocityConstraints(pipeId, minimumVelocity, maximumVelocity);
 
 					// send output to the engine
 					DesignerInputFile.FlowConstraintSection.AddInputFileItem(new FlowConstraintItem(designEventId, pipeId,
