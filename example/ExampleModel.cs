@@ -176,7 +176,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Example
 			DataSet.AddSupportElement(id, "Pattern", ("PatternCurve", curve));
 		}
 
-		private void AddPipeConfiguration(int id, int optionGroupId, double diameter, string material, double hazenWilliamsC, double unitCost)
+		public void AddPipeConfiguration(int id, int optionGroupId, double diameter, string material, double hazenWilliamsC, double unitCost)
 		{
 			DataSet.AddSupportElement(id, "DesignPipeConfiguration", ("DesignPipeConfiguration_OptionGroupID", optionGroupId),
 				("DesignPipeConfiguration_Diameter", diameter), ("DesignPipeConfiguration_Material", material),
