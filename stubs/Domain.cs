@@ -146,30 +146,12 @@ namespace Syrofen.Domain
 
 		public HmIDCollection GetSupportElementIDs(string typeName)
 		{
-			HmIDCollection ids = new HmIDCollection(m_supportElementTypes.Count);
-			foreach (KeyValuePair<int, string> element in m_supportElementTypes)
-			{
-				if (element.Value == typeName)
-				{
-					ids.Add(element.Key);
-				}
-			}
-
-			return ids;
+			return IdsOfType(m_supportElementTypes, typeName);
 		}
 
 		public HmIDCollection GetDomainElementIDs(int elementTypeId)
 		{
-			HmIDCollection ids = new HmIDCollection(m_domainElementTypes.Count);
-			foreach (KeyValuePair<int, int> element in m_domainElementTypes)
-			{
-				if (element.Value == elementTypeId)
-				{
-					ids.Add(element.Key);
-				}
-			}
-
-			return ids;
+			return IdsOfType(m_domainElementTypes, elementTypeId);
 		}
 
 		public object GetAlternativeValue(int alternativeId, int elementId, string fieldName)
@@ -185,6 +167,20 @@ namespace Syrofen.Domain
 		public object GetCalculationOption(string engineName, string fieldName)
 		{
 			return m_calculationOptions[engineName + "/" + fieldName];
+		}
+
+		private static HmIDCollection IdsOfType<T>(Dictionary<int, T> elementTypes, T elementType)
+		{
+			HmIDCollection ids = new HmIDCollection(elementTypes.Count);
+			foreach (KeyValuePair<int, T> element in elementTypes)
+			{
+				if (EqualityComparer<T>.Default.Equals(element.Value, elementType))
+				{
+					ids.Add(element.Key);
+				}
+			}
+
+			return ids;
 		}
 
 		internal static object ValueOrNull(Dictionary<string, object> values, string key)
