@@ -550,7 +550,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 			{
 				PipeGroupType pipeGroupType = PipeGroupType.RehabGroup;
 				// A group whose type cannot be read is left out of the cache. A later lookup of it
-				// in UpdatePreActionPipeSizesForOptionGroup finds no list.
+				// in UpdatePreActionPipeSizesForOptionGroup finds no sizes.
 				try
 				{
 					pipeGroupType = (PipeGroupType)EngineInput.GetSupportElementValue(DESIGNER_PIPE_GROUP_NAME, "PipeGroupType", designPipeGroupId);
@@ -637,8 +637,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 
 		private void UpdatePreActionPipeSizesForOptionGroup(int optionGroupId, int rehabPipeGroupId)
 		{
-			// The cast gives null when the pipe group was not cached as a rehab group.
-			ArrayList preActionPipeSizes = (ArrayList)RehabPipeGroupPreActionPipeSizes[rehabPipeGroupId];
+			// A pipe group that was not cached as a rehab group has no pre-action sizes.
+			ArrayList preActionPipeSizes = (ArrayList)RehabPipeGroupPreActionPipeSizes[rehabPipeGroupId] ?? new ArrayList();
 
 			// update option group collection
 			if (!RehabOptionGroupPreActionPipeSizes.Contains(optionGroupId))
@@ -1290,8 +1290,9 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 					if (actionOptionGroupId == optionGroupId)
 					{
 						// This list comes from pipe sizes in the rehab pipe groups, so each action
-						// gets one cost row per distinct existing diameter.
-						ArrayList preActionPipeSizes = (ArrayList)RehabOptionGroupPreActionPipeSizes[actionOptionGroupId];
+						// gets one cost row per distinct existing diameter, and none when no rehab
+						// pipe group of the option group could be read.
+						ArrayList preActionPipeSizes = (ArrayList)RehabOptionGroupPreActionPipeSizes[actionOptionGroupId] ?? new ArrayList();
 
 						for (int i = 0; i < preActionPipeSizes.Count; i++) // for each pre-rehab pipe diameter
 						{

@@ -140,6 +140,16 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
                 postRehabValueJ = currPostValue;
             }
 
+            // Beyond the last point, the last segment is extended: I is the last point and J the
+            // next to last.
+            if (preRehabDiameterI == 0)
+            {
+                preRehabDiameterI = preRehabDiameterJ;
+                postRehabValueI = postRehabValueJ;
+                preRehabDiameterJ = (double)PreRehabDiameters[Count - 2];
+                postRehabValueJ = (double)PostRehabValues[Count - 2];
+            }
+
             // If we're inbetween two identical values, don't bother with the math.
             if (postRehabValueI == postRehabValueJ)
             {

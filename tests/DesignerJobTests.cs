@@ -62,6 +62,19 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Tests
 			Assert.Equal(new[] { "150 132 150 135 122.5 50", "150 132 200 180 125 60" }, run.Rows("[REHABILITATIONCOST]"));
 		}
 
+		[Theory]
+		[InlineData(121)]    // a pipe group of design type
+		[InlineData(999)]    // no such pipe group
+		public void ARehabGroupWhosePipeGroupGivesNoExistingDiametersLoadsWithoutCostRows(int rehabPipeGroupId)
+		{
+			ExampleModel model = new ExampleModel();
+			model.Run["RunRehabGroupsCollection"] = model.DataSet.NewCollection().AddRow(("RunRehabGroupsCollection_IsActive", true),
+				("RunRehabGroupsCollection_RehabPipeGroupID", rehabPipeGroupId), ("RunRehabGroupsCollection_OptionGroupID", 132));
+			LoadedRun run = new LoadedRun(model);
+
+			Assert.Empty(run.Rows("[REHABILITATIONCOST]"));
+		}
+
 		[Fact]
 		public void DesignEventWritesConstraintsBenefitsAndDemandSet()
 		{

@@ -14,7 +14,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Tests
 		[InlineData(150, 135)]    // between (100, 90) and (200, 180)
 		[InlineData(250, 230)]    // between (200, 180) and (300, 280)
 		[InlineData(50, 45)]      // below the first point: the line from the origin to (100, 90)
-		[InlineData(600, 560)]    // beyond the last point: the line from the origin through (300, 280)
+		[InlineData(600, 580)]    // beyond the last point: the last segment, (200, 180) to (300, 280), extended
 		public void InterpolatesBetweenPointsAddedInAnyOrder(double diameter, float expected)
 		{
 			RehabilitationFunction function = new RehabilitationFunction(m_adapter, 7, RehabFunctionType.DiamDiamFunction);
