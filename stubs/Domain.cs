@@ -72,12 +72,7 @@ namespace Syrofen.Domain
 		/// </summary>
 		public IDictionary<string, object> AddSupportElement(int id, string typeName, params (string Field, object Value)[] values)
 		{
-			Dictionary<string, object> fields = new Dictionary<string, object>();
-			foreach ((string Field, object Value) value in values)
-			{
-				fields[value.Field] = value.Value;
-			}
-
+			Dictionary<string, object> fields = NamedValues(values);
 			m_supportElementTypes[id] = typeName;
 			m_supportElementValues[id] = fields;
 			return fields;
@@ -183,6 +178,17 @@ namespace Syrofen.Domain
 			return ids;
 		}
 
+		internal static Dictionary<string, object> NamedValues((string Field, object Value)[] values)
+		{
+			Dictionary<string, object> namedValues = new Dictionary<string, object>();
+			foreach ((string Field, object Value) value in values)
+			{
+				namedValues[value.Field] = value.Value;
+			}
+
+			return namedValues;
+		}
+
 		internal static object ValueOrNull(Dictionary<string, object> values, string key)
 		{
 			object value;
@@ -214,13 +220,7 @@ namespace Syrofen.Domain
 		/// </summary>
 		public CollectionFieldListManager AddRow(params (string Field, object Value)[] values)
 		{
-			Dictionary<string, object> row = new Dictionary<string, object>();
-			foreach ((string Field, object Value) value in values)
-			{
-				row[value.Field] = value.Value;
-			}
-
-			m_rows.Add(row);
+			m_rows.Add(DomainDataSet.NamedValues(values));
 			return this;
 		}
 
