@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Syrofen.Water.Darwin.Common.Engine.Loader;
 
 namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Example
@@ -22,7 +21,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Example
 			adapter.LoadData();
 			adapter.InputFile.WriteInputFile(args[0]);
 
-			Console.Write(File.ReadAllText(args[0]));
+			Console.Write(adapter.InputFile.InputFileText);
 			foreach (InputValidationError error in adapter.ValidationErrors)
 			{
 				Console.WriteLine(error);
