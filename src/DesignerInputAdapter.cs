@@ -789,7 +789,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 				{
 					case RehabFunctionType.DiamDiamFunction:
 						rehabFunctionPoints = (ICollectionFieldListManager)EngineInput.GetSupportElementValue(DESIGNER_REHAB_FUNCTION_NAME, "PreDiamPostDiamCollection", functionId);
-						LoadDiameterDiamterFunction(rehabFunction, rehabFunctionPoints);
+						LoadDiameterDiameterFunction(rehabFunction, rehabFunctionPoints);
 						break;
 
 					case RehabFunctionType.DiamCostFunction:
@@ -812,7 +812,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 		/// Each point maps a pre-rehab diameter to a post-rehab diameter, both in Length working
 		/// units.
 		/// </summary>
-		private void LoadDiameterDiamterFunction(RehabilitationFunction rehabFunction, ICollectionFieldListManager points)
+		private void LoadDiameterDiameterFunction(RehabilitationFunction rehabFunction, ICollectionFieldListManager points)
 		{
 			// Setting WorkingUnitIndex before GetValue makes the values come back in the same
 			// units as the new-pipe sizes.
@@ -2345,14 +2345,14 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 
 		private void LoadSolutionsToKeep()
 		{
-			int trialNumber = (int)EngineInput.GetSupportElementValue(DesignerRunName, "DesignRun_SolutionsToKeep", RunId);
-			if (trialNumber <= 0)
+			int solutionsToKeep = (int)EngineInput.GetSupportElementValue(DesignerRunName, "DesignRun_SolutionsToKeep", RunId);
+			if (solutionsToKeep <= 0)
 			{
 				ValidationError(RunId, MessageKeys.DesignerEngineTotalSolutionsToKeepMustBeGreaterThen0, (int)MessageKeys.DesignerEngineTotalSolutionsToKeepMustBeGreaterThen0);
 			}
 			// Numbers are formatted with EnglishCultureInfo so the file always uses '.' as the
 			// decimal point, whatever the machine's culture.
-			DesignerInputFile.OptionsSection.AddInputFileItem(new OptionsItem("NUMBER OF TOP SOLUTIONS", trialNumber.ToString(EnglishCultureInfo)));
+			DesignerInputFile.OptionsSection.AddInputFileItem(new OptionsItem("NUMBER OF TOP SOLUTIONS", solutionsToKeep.ToString(EnglishCultureInfo)));
 		}
 
 		private void LoadAvailableBudget()
@@ -2988,7 +2988,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 		/// <summary>
 		/// Gets collection OptionGroupRehabActions.
 		/// </summary>
-		/// <value>The collection of OptionGroupRehaActions.</value>
+		/// <value>The collection of OptionGroupRehabActions.</value>
 		private IDictionary OptionGroupRehabActions
 		{
 			get

@@ -7,7 +7,7 @@ using Syrofen.Water.Darwin.Common.Engine.Loader;
 namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 {
     /// <summary>
-    /// Encapsulates data and logic used by <see cref="GenericClosureItemBase"/>(s).
+    /// Encapsulates data and logic used by <see cref="DesignerInputAdapter"/>.
     /// </summary>
     public class RehabilitationFunction
     {
@@ -27,7 +27,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
         /// <summary>
         /// Initializes a new instance of the <c>RehabilitationFunction</c>.
         /// </summary>
-        /// <param name="inputAdapter">The <c>ImportAdapter</c> that will encapsulate this object. Must not be null.</param> 
+        /// <param name="inputAdapter">The <c>GenericInputAdapterBase</c> that will encapsulate this object. Must not be null.</param> 
         /// <param name="functionId">The id of the rehabilitation function. Must be greater than zero.</param>
         /// <param name="rehabFunctionType">Whether the function is Diam to Diam, to Roughness (HW), or to Cost based.</param>            
         public RehabilitationFunction(GenericInputAdapterBase inputAdapter, int functionId,

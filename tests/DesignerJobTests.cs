@@ -7,7 +7,7 @@ using Xunit;
 namespace Syrofen.Water.Darwin.Designer.Engine.Loader.Tests
 {
 	/// <summary>
-	/// One test a job, each loading the example model (or a variant) as the caller does.
+	/// Each test loads the example model (or a variant) as the caller does.
 	/// </summary>
 	public class DesignerJobTests
 	{
