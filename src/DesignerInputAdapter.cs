@@ -364,7 +364,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 						MessageKeys.DesignerEnginePipeGroupOptionGroupMissing, (int)MessageKeys.DesignerEnginePipeGroupOptionGroupMissing,
 						MessageKeys.DesignerEnginePipeGroupOptionGroupEmpty, (int)MessageKeys.DesignerEnginePipeGroupOptionGroupEmpty);
 
-					if (optionGroupId > 0 && !processedOptionGroupIds.Contains(optionGroupId) && optionGroupId != 0)
+					if (optionGroupId > 0 && !processedOptionGroupIds.Contains(optionGroupId))
 					{
 						processedOptionGroupIds.Add(optionGroupId);
 						PreProcessNewPipeSizesFor(optionGroupId);
@@ -483,7 +483,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 						MessageKeys.DesignerEnginePipeGroupOptionGroupMissing, (int)MessageKeys.DesignerEnginePipeGroupOptionGroupMissing,
 						MessageKeys.DesignerEnginePipeGroupOptionGroupEmpty, (int)MessageKeys.DesignerEnginePipeGroupOptionGroupEmpty);
 
-					if (optionGroupId > 0 && !processedOptionGroupIds.Contains(optionGroupId) && optionGroupId != 0)
+					if (optionGroupId > 0 && !processedOptionGroupIds.Contains(optionGroupId))
 					{
 						processedOptionGroupIds.Add(optionGroupId);
 						BuildOptionGroupSkipSizesFor(optionGroupId);
@@ -1618,8 +1618,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 					string key = KeyForUserDefinedBoundarySetting(designEventId, boundaryTargetId, settingStatusType);
 					if (!UserDefinedBoundarySettings.Contains(key))
 					{
-						UserDefinedBoundarySettings.Add(KeyForUserDefinedBoundarySetting(designEventId, boundaryTargetId,
-							settingStatusType), null);
+						UserDefinedBoundarySettings.Add(key, null);
 					}
 				}
 			}
@@ -1761,9 +1760,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 		/// <param name="collectionIndex">Index of the collection.</param>
 		private float GetReservoirSetting(ICollectionFieldListManager observedBoundariesCollection, int collectionIndex)
 		{
-			float reservoirSetting = Convert.ToSingle(GetValueFromCollection(observedBoundariesCollection,
+			return Convert.ToSingle(GetValueFromCollection(observedBoundariesCollection,
 				"DesignBoundaryReservoirType_ReservoirHydraulicGrade", collectionIndex, UnitIndex.UserHydraulicGrade));
-			return reservoirSetting;
 		}
 
 		/// <summary>
@@ -2852,10 +2850,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 			get
 			{
 				// Query the designer run type
-				DesignerRunType designerRunType =
-					(DesignerRunType)EngineInput.GetSupportElementValue(DESIGNER_RUN_NAME, "DesignRunType", RunId);
-
-				return designerRunType;
+				return (DesignerRunType)EngineInput.GetSupportElementValue(DESIGNER_RUN_NAME, "DesignRunType", RunId);
 			}
 		}
 
@@ -2864,10 +2859,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 			get
 			{
 				// grab the design objective type
-				DesignObjectiveType designObjectiveType =
-					(DesignObjectiveType)EngineInput.GetSupportElementValue(DESIGNER_PROJECT_NAME, "DesignObjectiveType", ProjectId);
-
-				return designObjectiveType;
+				return (DesignObjectiveType)EngineInput.GetSupportElementValue(DESIGNER_PROJECT_NAME, "DesignObjectiveType", ProjectId);
 			}
 		}
 
@@ -2882,10 +2874,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 			get
 			{
 				// let's query friction method
-				FrictionMethod frictionMethod =
-					(FrictionMethod)EngineInput.GetCalculationOptionsValue("EpaNetEngine", "FrictionMethod");
-
-				return frictionMethod;
+				return (FrictionMethod)EngineInput.GetCalculationOptionsValue("EpaNetEngine", "FrictionMethod");
 			}
 		}
 

@@ -99,8 +99,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
             m_optionGroupId = optionGroupId;
             // Zero diameter and roughness become 0.001 before comparison, so an item given 0 and
             // one given 0.001 count as duplicates.
-            m_diameter = diameter == 0 ? (float)0.001 : diameter;
-            m_roughness = roughness == 0 ? (float)0.001 : roughness;
+            m_diameter = diameter == 0 ? 0.001f : diameter;
+            m_roughness = roughness == 0 ? 0.001f : roughness;
             m_unitCost = unitCost;
             m_materialId = materialId;
         }
@@ -118,21 +118,21 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
         {
             // Sort keys run diameter, roughness, unit cost, material, then option group, so rows
             // come out grouped by diameter rather than by group.
-            if (obj is NewPipeCostItem)
+            if (obj is NewPipeCostItem other)
             {
-                int cresult = m_diameter.CompareTo(((NewPipeCostItem)(obj)).m_diameter);
+                int cresult = m_diameter.CompareTo(other.m_diameter);
                 if (cresult != 0) return cresult;
 
-                cresult = m_roughness.CompareTo(((NewPipeCostItem)(obj)).m_roughness);
+                cresult = m_roughness.CompareTo(other.m_roughness);
                 if (cresult != 0) return cresult;
 
-                cresult = m_unitCost.CompareTo(((NewPipeCostItem)(obj)).m_unitCost);
+                cresult = m_unitCost.CompareTo(other.m_unitCost);
                 if (cresult != 0) return cresult;
 
-                cresult = m_materialId.CompareTo(((NewPipeCostItem)(obj)).m_materialId);
+                cresult = m_materialId.CompareTo(other.m_materialId);
                 if (cresult != 0) return cresult;
 
-                return m_optionGroupId.CompareTo(((NewPipeCostItem)(obj)).m_optionGroupId);
+                return m_optionGroupId.CompareTo(other.m_optionGroupId);
             }
 
             // Comparing with any other type throws, including null.
