@@ -34,7 +34,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
         /// Initializes a new instance of the <c>DesignGroupItem</c>.
         /// </summary>
         /// <param name="groupId">The group's Darwin id.</param>
-        /// <param name="groupType"><see cref="PipeGroupType"/> enumeration.</param>
+        /// <param name="groupType"><see cref="OptionGroupType"/> enumeration.</param>
         /// <param name="minimumDiameter">The minimum allowable diameter within the group.</param>
         /// <param name="maximumDiameter">The maximum allowable diameter within the group.</param>
         /// <param name="trialDiameter">The trial diameter from which to start optimization process.</param>

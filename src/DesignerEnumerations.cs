@@ -48,7 +48,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
     public enum DesignObjectiveType
     {
         /// <summary>
-        /// / MinimizeCost
+        /// Minimize Cost
         /// </summary>
         MinimizeCost = 0,
         /// <summary>

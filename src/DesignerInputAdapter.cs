@@ -912,7 +912,8 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 		}
 
 		/// <summary>
-		/// The second argument, 0, marks a new-pipe group; rehab groups use 1. Optimized runs pass
+		/// The second argument, OptionGroupType.Design (0), marks a new-pipe group; rehab groups use
+		/// OptionGroupType.Rehab (1). Optimized runs pass
 		/// -1 and -1 for the fixed diameter and action, and the optimizer picks within the option
 		/// group's min and max sizes.
 		/// </summary>
@@ -934,7 +935,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 				{
 					// New-pipe groups never carry rehab actions, so the list is always empty.
 					int[] designRehabActionIds = new int[0];
-					DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(designPipeGroupId, 0,
+					DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(designPipeGroupId, (int)OptionGroupType.Design,
 						MinimumSizeForOptionGroup(optionGroupId), MaximumSizeForOptionGroup(optionGroupId), -1f, -1, designRehabActionIds));
 				}
 				else
@@ -951,7 +952,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 						float diameter = Convert.ToSingle(EngineInput.GetSupportElementValue(DESIGNER_PIPE_CONFIGURATION_NAME, "DesignPipeConfiguration_Diameter", designPipeConfigurationId, UnitIndex.Length));
 
 						int[] designRehabActionIds = new int[0];
-						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(designPipeGroupId, 0,
+						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(designPipeGroupId, (int)OptionGroupType.Design,
 							MinimumSizeForOptionGroup(optionGroupId), MaximumSizeForOptionGroup(optionGroupId),
 							diameter, 0, designRehabActionIds));
 					}
@@ -1008,7 +1009,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 							designRehabActionIds[i] = (int)designRehabActionIdsList[i];
 						}
 
-						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(rehabPipeGroupId, 1,
+						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(rehabPipeGroupId, (int)OptionGroupType.Rehab,
 							0f, 0f, -1f, -1, designRehabActionIds));
 					}
 				}
@@ -1022,7 +1023,7 @@ namespace Syrofen.Water.Darwin.Designer.Engine.Loader
 					if (designRehabActionId > 0)
 					{
 						// A manual run fixes one action and sends an empty action list.
-						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(rehabPipeGroupId, 1, 0f, 0f, -1f, designRehabActionId, new int[0]));
+						DesignerInputFile.DesignGroupSection.AddInputFileItem(new DesignGroupItem(rehabPipeGroupId, (int)OptionGroupType.Rehab, 0f, 0f, -1f, designRehabActionId, new int[0]));
 					}
 				}
 			}
